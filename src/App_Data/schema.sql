@@ -1,0 +1,10 @@
+create table sy_usr (af_row_id varchar(32), user_id varchar(50), password varchar(99), hint_question varchar(32), hint_answer varchar(99));
+create table ngcompanyuser (company_id varchar(32), user_id varchar(50), password varchar(99), hint_question varchar(32), hint_answer varchar(99));
+create table sy_acr_mem (acr_id varchar(32), mem_id varchar(32), mem_name varchar(99));
+create table sy_usr_menu (user_id varchar(50), menu_id varchar(32));
+create table sy_pgs_icon (pgs_id varchar(32), icon_size int, icon varchar(99));
+insert into sy_usr values ('r1', 'admin', 'IFPzkVrwOGtUQGSk/pTG7Q==', null, null), ('r2', 'guest', 'RMSrLjXse1q24wJ1VG9Duw==', null, null);
+insert into ngcompanyuser values ('acme', 'admin', 'IFPzkVrwOGtUQGSk/pTG7Q==', null, null), ('acme', 'guest', 'RMSrLjXse1q24wJ1VG9Duw==', null, null);
+insert into sy_acr_mem values ('5937020e4add150Y', 'q1', 'First school?'), ('5937020e4add150Y', 'q2', 'Birth city?'), ('5937020e4add150Y', 'q3', 'First pet?');
+insert into sy_usr_menu values ('admin', 'changepassword');
+insert into sy_pgs_icon values ('settings', 2, 'Images/changepassword.gif');

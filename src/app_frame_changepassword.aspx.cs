@@ -65,7 +65,7 @@ public class app_frame_changepassword : System.Web.UI.Page,
                     ";You do not have sufficient access permission.", true);
             return;
         }
-        mysecurity.logMenuClick(Request.QueryString["mn"].ToString());
+        mysecurity.logMenuClick(Request.QueryString["mn"]);
         loadHintQuestions();
         this.getpageicons();
     }
@@ -169,9 +169,7 @@ public class app_frame_changepassword : System.Web.UI.Page,
         cmd.Parameters.AddWithValue("@hint_question", hintQstn);
         cmd.Parameters.AddWithValue("@hint_answer", hintAns);
         cmd.Parameters.AddWithValue("@af_row_id", ds.Tables["p_usr"].Rows[0]["af_row_id"].ToString());
-        if (hdDB.ExecuteCmdObj(cmd) > 0) {
-            updatePasswordInModel(userid, newPassword, hintQstn, hintAns);
-        } else {
+        if (hdDB.ExecuteCmdObj(cmd) < 1 || !updatePasswordInModel(userid, newPassword, hintQstn, hintAns)) {
             message = "Unable to apply the changes";
             return false;
         }

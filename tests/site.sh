@@ -24,6 +24,7 @@ test_session_and_signin() {
 test_open_page() {
     signin admin secret1
     has "First pet?" && has 'src="Images/changepassword.gif"' || return 1
+    fetch "$B/app_frame_changepassword.aspx?pgs_id=settings"; has "First pet?" || return 1
     fetch "$B/app_frame_changepassword.aspx?mn=changepassword&pgs_id=none"
     has "Images/defaulticon.gif"
 }

@@ -230,7 +230,6 @@ public class app_frame_changepassword : System.Web.UI.Page,
     /// </summary>
     private void getpageicons() {
         PageIcons pageicons = new PageIcons();
-        HDDatabase hddb = new HDDatabase();
         try {
                 this.imgliteral.Text = "&nbsp;" + pageicons.geticontextfrompageset(Request.QueryString["pgs_id"].ToString(), 2) + "&nbsp;";
         }

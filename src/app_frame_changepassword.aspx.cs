@@ -235,7 +235,7 @@ public class app_frame_changepassword : System.Web.UI.Page,
         }
         catch (Exception ex) {
             LogWriter.WriteLog("Error :getpageicons() " + ex.Message);
-            this.imgliteral.Text = "&nbsp;<img src =" + PageIcons.strdefaulticon.ToString() + "><img>&nbsp;";
+            this.imgliteral.Text = "&nbsp;<img src =" + PageIcons.strdefaulticon + "><img>&nbsp;";
         }
         finally {
             pageicons = null;
